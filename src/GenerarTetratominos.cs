@@ -3,7 +3,7 @@ using UnityEngine;
 public class GenerarTetratominos : MonoBehaviour
 {
     public GameObject[] tetratominos;
-    private int Random2;
+    private int Siguiente;
 
     private static GenerarTetratominos instance;
     public static GenerarTetratominos Instance { get { return instance; } }
@@ -24,28 +24,24 @@ public class GenerarTetratominos : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        NuevoTetratomino1();
+        PrimerTetratomino();
     }
 
-    void NuevoTetratomino1()
+    void PrimerTetratomino()
     {
-        int i;
-        i = Random.Range(0, tetratominos.Length);
-        Instantiate(tetratominos[i], transform.position, Quaternion.identity);
-        Random2 = Random.Range(0, tetratominos.Length);
+        Instantiate(tetratominos[Random.Range(0, tetratominos.Length)], transform.position, Quaternion.identity);
+        Siguiente = Random.Range(0, tetratominos.Length);
     }
 
     public void NuevoTetratomino()
     {
-        int i;
-        i = Random2;
-        Instantiate(tetratominos[i], transform.position, Quaternion.identity);
-        Random2 = Random.Range(0, tetratominos.Length);
+        Instantiate(tetratominos[Siguiente], transform.position, Quaternion.identity);
+        Siguiente = Random.Range(0, tetratominos.Length);
     }
 
     public string CalcularPieza()
     {
-        switch (Random2)
+        switch (Siguiente)
         {
             case (0):
                 return "T";
