@@ -27,7 +27,7 @@ public class Transición : MonoBehaviour
 
     private void Start()
     {
-        StartCoroutine(start());
+        StartCoroutine(OcultarFade());
     }
 
     public void Salir()
@@ -37,10 +37,10 @@ public class Transición : MonoBehaviour
 
     public void LoadScene(int Index)
     {
-        StartCoroutine(LoadScen(Index));
+        StartCoroutine(CargarEscena(Index));
     }
 
-    IEnumerator LoadScen(int Index)
+    IEnumerator CargarEscena(int Index)
     {
         Fade.SetActive(true);
         Animator.SetTrigger("StartAnimation");
@@ -51,10 +51,10 @@ public class Transición : MonoBehaviour
 
     public void TransisionSalir()
     {
-        StartCoroutine(TrancisionSalir());
+        StartCoroutine(CerrarAplicacion());
     }
 
-    IEnumerator TrancisionSalir()
+    IEnumerator CerrarAplicacion()
     {
         Fade.SetActive(true);
         Animator.SetTrigger("StartAnimation");
@@ -62,7 +62,7 @@ public class Transición : MonoBehaviour
         Application.Quit();
     }
 
-    IEnumerator start()
+    IEnumerator OcultarFade()
     {
         yield return new WaitForSeconds(TiempoEsperar);
         Fade.SetActive(false);
