@@ -220,8 +220,7 @@ public class LogicaTetrominos : MonoBehaviour
 
     private void AumentarNivelDificultad()
     {
-        int Lineas = UI.Instance.Lineas;
-        switch (Lineas)
+        switch (UI.Instance.Lineas)
         {
             case int n when (n <= 3):
                 break;
